@@ -109,13 +109,14 @@ public class Mission : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Hands control and the camera to the car or the truck, depending on the current spot's
-	/// carPark flag.
+	/// Hands control and the camera to the car, shown from now on, or to the truck, depending on the
+	/// current spot's carPark flag.
 	/// </summary>
 	protected virtual void CheckVehicleToPark()
 	{
 		if (missionSettings[currentParkSpotIndex].parkspot.carPark)
 		{
+			currentCar.gameObject.SetActive(true);
 			GameManager.instance.currentCar = currentCar;
 			GameManager.instance.currentCar.SetCamera();
 		}

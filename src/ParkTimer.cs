@@ -37,6 +37,7 @@ public class ParkTimer : MonoBehaviour
 	int time;
 
 	Tween[] tweens = new Tween[2];
+	Coroutine countDown;
 
 	#endregion
 
@@ -59,7 +60,7 @@ public class ParkTimer : MonoBehaviour
 		// every physics step.
 		if (!isCounting)
 		{
-			StartCoroutine(CountDown());
+			countDown = StartCoroutine(CountDown());
 			image.color = Color.white;
 			isCounting = true;
 		}
@@ -80,7 +81,10 @@ public class ParkTimer : MonoBehaviour
 		isCounting = false;
 		time = 0;
 		transform.localScale = oldScale;
-		StopCoroutine(CountDown());
+		if (countDown != null)
+		{
+			StopCoroutine(countDown);
+		}
 		foreach (var item in tweens)
 		{
 			if (item != null)
