@@ -91,7 +91,7 @@ namespace UnityEngine
 
     public class Collider : Behaviour { public bool isTrigger; }
     public class BoxCollider : Collider { }
-    public class WheelCollider : Collider { public bool isGrounded; }
+    public class WheelCollider : Collider { public bool isGrounded { get; set; } }
     public class FixedJoint : Component { }
 
     public class Collision

@@ -112,9 +112,10 @@ namespace UnityEngine
             if (o is GameObject go)
             {
                 if (go.activeInHierarchy) GameObject.Deactivate(go);
-                foreach (var child in go.transform.children.ToArray()) DestroyNow(child.gameObject);
-                foreach (var c in go.components.ToArray()) DestroyNow(c);
                 go.transform.parent?.children.Remove(go.transform);
+                foreach (var child in go.transform.children.ToArray()) DestroyNow(child.gameObject);
+                foreach (var b in go.components.OfType<Behaviour>()) if (b.awoken) b.Call("OnDestroy");
+                foreach (var c in go.components) c.destroyed = true;
                 objects.Remove(go);
             }
             else if (o is Component c)
