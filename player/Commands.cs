@@ -86,6 +86,7 @@ public static class Commands
     static object Member(object o, string name)
     {
         if (o is IList list && int.TryParse(name, out int i)) return i < list.Count ? list[i] : throw new BadCommand("no item " + i);
+        if (o is IDictionary map && map.Contains(name)) return map[name];
         if (o == null) throw new BadCommand("no value to read " + name + " from");
         foreach (var t in Chain(o.GetType()))
         {

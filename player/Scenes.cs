@@ -73,6 +73,7 @@ public static class Game
         plane.gameObject.AddComponent<TiltControls>();
         var airplane = plane.gameObject.AddComponent<Airplane>();
         plane.gameObject.AddComponent<AirplaneRecorder>();
+        plane.gameObject.AddComponent<AirplaneAudio>();
         plane.GetComponent<Rigidbody>().mass = 1000;
         airplane._StallSpeed = 0.02f;
         airplane.propellerPitchMin = 0.8f;

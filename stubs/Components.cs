@@ -67,7 +67,7 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         internal static List<Rigidbody> all = new List<Rigidbody>();
-        public Vector3 velocity;
+        public Vector3 velocity { get; set; }
         public bool isKinematic;
         public bool useGravity = true;
         public float mass = 1;
