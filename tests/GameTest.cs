@@ -6,9 +6,10 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Boots the game as the player does, with empty prefs, and keeps what it prints.
+/// Boots the game as the player does, with empty prefs, and keeps what it prints. No script may
+/// throw.
 /// </summary>
-public abstract class GameTest
+public abstract class GameTest : IDisposable
 {
     protected readonly StringWriter log = new StringWriter();
 
@@ -17,6 +18,8 @@ public abstract class GameTest
         Console.SetOut(log);
         Game.Boot(prefsFile);
     }
+
+    public void Dispose() => Assert.DoesNotContain("Exception:", log.ToString());
 
     protected static void Run(params string[] commands)
     {
