@@ -70,10 +70,7 @@ public static class Game
         bigTruck = Truck("BigTruck", 150, car, root.transform);
 
         var plane = Vehicle("Airplane", "Car", root.transform, true);
-        plane.gameObject.AddComponent<TiltControls>();
-        var airplane = plane.gameObject.AddComponent<Airplane>();
-        plane.gameObject.AddComponent<AirplaneRecorder>();
-        plane.gameObject.AddComponent<AirplaneAudio>();
+        var airplane = plane.GetComponent<Airplane>();
         plane.GetComponent<Rigidbody>().mass = 1000;
         airplane._StallSpeed = 0.02f;
         airplane.propellerPitchMin = 0.8f;
@@ -92,8 +89,11 @@ public static class Game
         levelTwoMission = NewMission<Mission>("Mission3", root.transform, 60, 30, ("Spot1", false));
     }
 
-    /// <summary>A vehicle on layer 14 with its wheels, cameras and engine sound. The road holds it up, so no gravity.</summary>
-    static CarPlayer Vehicle(string name, string tag, Transform parent, bool wheelColliders = false)
+    /// <summary>
+    /// A vehicle on layer 14 with its wheels, cameras and engine sound. The road holds it up, so no
+    /// gravity. The airplane's parts come before CarPlayer, so a crash is seen before the damage.
+    /// </summary>
+    static CarPlayer Vehicle(string name, string tag, Transform parent, bool airplane = false)
     {
         var go = Obj(name, parent);
         go.tag = tag;
@@ -109,7 +109,14 @@ public static class Game
             var wheel = Obj(wheelTag, go.transform);
             wheel.tag = wheelTag;
             wheel.layer = KillZone.LAYER_CAR;
-            if (wheelColliders) wheel.AddComponent<WheelCollider>(); else wheel.AddComponent<BoxCollider>();
+            if (airplane) wheel.AddComponent<WheelCollider>(); else wheel.AddComponent<BoxCollider>();
+        }
+        if (airplane)
+        {
+            go.AddComponent<TiltControls>();
+            go.AddComponent<Airplane>();
+            go.AddComponent<AirplaneRecorder>();
+            go.AddComponent<AirplaneAudio>();
         }
         var vehicle = go.AddComponent<CarPlayer>();
         vehicle.gameOverHitSound = Asset<AudioClip>("Crash");
