@@ -47,6 +47,7 @@ public class ProgressTests : GameTest
     public void StartNextMissionGoesOnToTheNextMissionTheNextLevelOrTheMainMenu()
     {
         StartMission(0, 0);
+        var data = GameData.instance;
         Levels.StartNextMission();
         Run("wait 0.04");
         Assert.Equal("AirMission(Clone)", Manager.currentMissions.name);
@@ -54,6 +55,9 @@ public class ProgressTests : GameTest
         Run("wait 0.04");
         Assert.True(Manager == null);
         Assert.NotNull(Obj("MainMenu"));
+        // The main menu's own GameData is a duplicate that destroys itself.
+        Assert.Same(data, GameData.instance);
+        Assert.Same(data.gameObject, Obj("GameData"));
         Levels.levelRecords[1].unlocked = true;
         Levels.StartNextMission();
         Run("wait 0.04");
