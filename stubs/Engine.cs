@@ -31,7 +31,7 @@ namespace UnityEngine
         {
             foreach (var go in objects) { go.destroyed = true; foreach (var c in go.components) c.destroyed = true; }
             objects.Clear(); behaviours.Clear(); toDestroy.Clear(); loads.Clear(); scenes.Clear(); Rigidbody.all.Clear();
-            sceneToLoad = -1; frame = 0; fixedTime = 0; Time.timeScale = 1; Time.time = 0;
+            sceneToLoad = -1; frame = 0; fixedTime = 0; Time.timeScale = 1;
             Input.acceleration = Vector3.zero;
             PrefsFile = null;
             Purchasing.StoreController.paid = false;
@@ -72,7 +72,6 @@ namespace UnityEngine
             frame++;
             Time.unscaledDeltaTime = 0.02f;
             Time.deltaTime = 0.02f * Time.timeScale;
-            Time.time += Time.deltaTime;
             foreach (var b in Live())
                 if (!b.started && b.enabled && b.owner.activeInHierarchy) { b.started = true; b.Call("Start"); }
             float delta = Time.deltaTime;
@@ -99,7 +98,6 @@ namespace UnityEngine
                 op.progress = Mathf.Min(op.progress + 0.3f, 0.9f);
                 if (op.progress < 0.9f || !op.allowSceneActivation) continue;
                 op.progress = 1;
-                op.isDone = true;
                 loads.Remove(op);
                 sceneToLoad = op.scene;
             }
@@ -150,7 +148,6 @@ namespace UnityEngine
         public static float timeScale = 1f;
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
-        public static float time { get; internal set; }
         public static float fixedDeltaTime => 0.02f;
     }
 
@@ -158,7 +155,6 @@ namespace UnityEngine
     {
         internal int scene;
         public float progress { get; internal set; }
-        public bool isDone { get; internal set; }
         public bool allowSceneActivation = true;
     }
 
@@ -189,12 +185,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value) => Set("i:" + key, value.ToString());
         public static string GetString(string key, string defaultValue = "") => Values.TryGetValue("s:" + key, out var v) ? v : defaultValue;
         public static void SetString(string key, string value) => Set("s:" + key, value);
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            if (file != null) File.WriteAllText(file, "{}");
-        }
     }
 
     public enum KeyCode { A, D, S, W }

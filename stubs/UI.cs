@@ -42,7 +42,6 @@ namespace UnityEngine.UI
     {
         [Serializable] public class SliderEvent : UnityEvent<float> { }
 
-        public float minValue, maxValue = 1;
         [SerializeField] float current;
         public SliderEvent onValueChanged = new SliderEvent();
 
@@ -51,7 +50,7 @@ namespace UnityEngine.UI
             get => current;
             set
             {
-                value = Mathf.Clamp(value, minValue, maxValue);
+                value = Mathf.Clamp01(value);
                 if (current == value) return;
                 current = value;
                 onValueChanged.Invoke(value);
