@@ -83,6 +83,7 @@ public class MissionTests : GameTest
         Assert.Equal(60 - Get<TimerUI>("GameHud/Timer").time, record);
         Assert.Equal(TimerUI.FormatedTimeString(record), Get<Text>("GameMenus/GameFinish/CurrentTime").text);
         Assert.Equal("00:04", Get<Text>("GameMenus/GameFinish/BestTime").text);
+        Assert.Equal("01:15", TimerUI.FormatedTimeString(75.4f));
         Assert.True(Obj("GameMenus/GameFinish/Star3").activeSelf);
         Assert.Equal(500, GameData.instance.totalmoney);
         Assert.Contains("<record>" + record, PlayerPrefs.GetString("LevelRecord"));
@@ -90,6 +91,7 @@ public class MissionTests : GameTest
         Run("call GameManager GameManager.RewardVideo");
         Assert.Equal(1000, GameData.instance.totalmoney);
         Assert.Equal("$750", Get<Text>("GameMenus/GameFinish/Reward").text);
+        Assert.Equal("$1,500", UtilityFunctions.ConvertToMoney(1500));
     }
 
     [Fact]
