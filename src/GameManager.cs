@@ -322,17 +322,21 @@ public class GameManager : MonoBehaviour
     {
       // Puts the car back into the gear value 3 after rewinding so it is not left in the gear it
       // had before.
-      currentCar.axisCarController.inputGear = 3;
-      currentCar.carRigidbody.velocity = Vector3.zero;
-      currentCar.disableDamage = false;
-      currentCar.ResetCar();
-      currentCar.soundController.MuteAudio(false);
+      currentMissions.currentCar.axisCarController.inputGear = 3;
+      currentMissions.currentCar.axisCarController.disableInput = false;
+      currentMissions.currentCar.carRigidbody.isKinematic = false;
+      currentMissions.currentCar.carRigidbody.velocity = Vector3.zero;
+      currentMissions.currentCar.disableDamage = false;
+      currentMissions.currentCar.ResetCar();
+      currentMissions.currentCar.soundController.MuteAudio(false);
 
-      currentTruck.axisCarController.inputGear = 3;
-      currentTruck.carRigidbody.velocity = Vector3.zero;
-      currentTruck.disableDamage = false;
-      currentTruck.ResetCar();
-      currentTruck.soundController.MuteAudio(false);
+      currentMissions.currentTruck.axisCarController.inputGear = 3;
+      currentMissions.currentTruck.axisCarController.disableInput = false;
+      currentMissions.currentTruck.carRigidbody.isKinematic = false;
+      currentMissions.currentTruck.carRigidbody.velocity = Vector3.zero;
+      currentMissions.currentTruck.disableDamage = false;
+      currentMissions.currentTruck.ResetCar();
+      currentMissions.currentTruck.soundController.MuteAudio(false);
     }
 
     if (currentAirplane != null)

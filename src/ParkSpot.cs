@@ -107,6 +107,7 @@ public class ParkSpot : MonoBehaviour
 				backWheels = false;
 				break;
 			case "Car":
+			case "Truck":
 				GameHud.instance.SetSpotfinder(true);
 				GameHud.instance.ToggleCameraHelp(false);
 				NotParked();

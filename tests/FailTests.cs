@@ -84,6 +84,18 @@ public class FailTests : GameTest
     }
 
     [Fact]
+    public void ARewindWhileTheTruckIsDrivenLetsGoOfTheCarToo()
+    {
+        Play();
+        Run("call Truck(Clone) Rigidbody.set_velocity 0,0,5", "wait 1", "call GameHud GameHud.Rewind", "wait 5");
+        Park("Mission1(Clone)/Spot1", "Truck(Clone)", "Truck(Clone)/Trailer");
+        Run("wait 2.5");
+        var car = Manager.currentCar;
+        Assert.Equal("Car(Clone)", car.name);
+        Assert.False(car.carRigidbody.isKinematic || car.axisCarController.disableInput || car.disableDamage);
+    }
+
+    [Fact]
     public void ARewindStopsNearTheFullMissionTimeAndNeedsACoin()
     {
         Play();

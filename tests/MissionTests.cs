@@ -62,6 +62,18 @@ public class MissionTests : GameTest
     }
 
     [Fact]
+    public void TheTruckLeavingItsSpotUndoesABadOrGoodPark()
+    {
+        Play();
+        Run($"enter {Spot1} Truck(Clone)/FrontLeftWheel", $"enter {Spot1} Truck(Clone)/FrontRightWheel", $"stay {Spot1} Truck(Clone)", $"exit {Spot1} Truck(Clone)");
+        Assert.Equal(Color.red, SpotColor(Spot1));
+        Assert.False(Obj("GameHud/CameraHelp").activeSelf);
+        Assert.True(Obj("GameHud/SpotFinder").activeSelf);
+        Run($"enter {Spot1}/HitBox Truck(Clone)/Trailer", $"stay {Spot1} Truck(Clone)", "wait 0.5", $"exit {Spot1} Truck(Clone)", "wait 3");
+        Assert.Equal("0/2", Get<Text>("GameHud/Objective").text);
+    }
+
+    [Fact]
     public void ParkingTheWrongWayRoundStopsTheCountdownOfAGoodPark()
     {
         Play();
