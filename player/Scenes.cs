@@ -72,7 +72,10 @@ public static class Game
         var plane = Vehicle("Airplane", "Car", root.transform, true);
         var airplane = plane.GetComponent<Airplane>();
         plane.GetComponent<Rigidbody>().mass = 1000;
-        airplane._StallSpeed = 0.02f;
+        // Speeds are per physics step (5 to 25 units a second); the stall speed is a squared speed.
+        airplane._minForwardSpeed = 250;
+        airplane._maxForwardSpeed = 1250;
+        airplane._StallSpeed = 100;
         airplane.propellerPitchMin = 0.8f;
         airplane.propellerPitchMax = 1.6f;
         airplane.PropellerClip = Asset<AudioClip>("Propeller");

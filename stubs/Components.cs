@@ -78,11 +78,14 @@ namespace UnityEngine
         public void AddForce(Vector3 f) => force = force + f;
         public void MoveRotation(Quaternion rot) => transform.rotation = rot;
 
-        /// <summary>One fixed step: forces and gravity change the velocity, which moves the body.</summary>
+        /// <summary>
+        /// One fixed step: forces and gravity change the velocity, which moves the body. A Chronos
+        /// timeline's body holds still, keeping its velocity, while the global clock is 0.
+        /// </summary>
         internal void Step()
         {
             if (destroyed) { all.Remove(this); return; }
-            if (isKinematic || !gameObject.activeInHierarchy) { force = Vector3.zero; return; }
+            if (isKinematic || !gameObject.activeInHierarchy || (Chronos.GlobalClock.Scale == 0 && GetComponent<Chronos.Timeline>() != null)) { force = Vector3.zero; return; }
             velocity = velocity + (force / mass + (useGravity ? new Vector3(0, -9.81f, 0) : Vector3.zero)) * Time.fixedDeltaTime;
             force = Vector3.zero;
             transform.position = transform.position + velocity * Time.fixedDeltaTime;

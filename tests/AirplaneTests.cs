@@ -58,6 +58,23 @@ public class AirplaneTests : GameTest
     }
 
     [Fact]
+    public void HalfThrottleFliesLevelToTheRunwayFullPassesCrashSpeedAndOutOfTimeHoldsThePlane()
+    {
+        Fly();
+        Run("call Throttle Slider.set_value 0.5", "wait 8");
+        Assert.True(Plane.transform.position.z > Obj("AirMission(Clone)/Runway").transform.position.z);
+        Assert.Equal(0f, Plane._rigidbody.velocity.y, 3);
+        Run("call Throttle Slider.set_value 1", "wait 15");
+        Assert.True(Plane._rigidbody.velocity.magnitude >= 20);
+        Get<TimerUI>("GameHud/Timer").time = 0.5f;
+        Run("wait 0.6");
+        Assert.Equal("Out Of Time!", Get<Text>("GameMenus/GameOver").text);
+        var held = Plane.transform.position;
+        Run("wait 1");
+        Assert.Equal(held, Plane.transform.position);
+    }
+
+    [Fact]
     public void AFastHitOrWaterDestroysThePlaneAndEndsTheGame()
     {
         Fly();
