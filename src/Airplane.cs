@@ -322,7 +322,7 @@ public class Airplane : MonoBehaviour
         // Throws if clip is null, since its name is read first.
         GameObject audioGameObject = new GameObject(clip.name);
         audioGameObject.transform.parent = this.transform;
-        audioGameObject.transform.position = Vector3.zero;
+        audioGameObject.transform.localPosition = Vector3.zero;
         AudioSource audioSource = audioGameObject.AddComponent<AudioSource>();
         audioSource.clip = clip;
         audioSource.loop = false;

@@ -48,6 +48,25 @@ public class MenuTests : GameTest
     }
 
     [Fact]
+    public void AnUnknownNameClosesNoMenuAndAMenuWithNoObjectIsSkipped()
+    {
+        Run("wait 2.5", "call MenuManager MenuManager.OpenMenu Pause", "call MenuManager MenuManager.CloseMenu Nothing");
+        Assert.True(Obj("MainMenu").activeSelf);
+        Assert.Equal("Pause", MenuManager.instance.currentMenu.name);
+        var host = new GameObject("OtherMenus");
+        host.SetActive(false);
+        var extra = new GameObject("ExtraObject");
+        var manager = host.AddComponent<MenuManager>();
+        manager.menus = new[] { new MenuManager.Menu { name = "Unset" }, new MenuManager.Menu { name = "Extra", menu = extra } };
+        host.SetActive(true);
+        Assert.False(extra.activeSelf);
+        manager.OpenMenu("Extra");
+        manager.CloseMenu("Extra");
+        Assert.False(extra.activeSelf);
+        Assert.Null(manager.currentMenu);
+    }
+
+    [Fact]
     public void AMessageBoxRunsItsCallbackOnceAndForgetsItWhenClosed()
     {
         Run("wait 2.5");

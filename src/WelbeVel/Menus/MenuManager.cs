@@ -85,7 +85,7 @@ namespace WelbeVel.Menus
       for (int i = 0; i < menus.Length; i++)
       {
         var menu = menus[i];
-        var messageBox = menu.menu.GetComponent<MessageMenu>();
+        var messageBox = menu.menu != null ? menu.menu.GetComponent<MessageMenu>() : null;
         if (messageBox != null)
         {
           // Only the first menu per message type is used for message boxes.
@@ -188,11 +188,11 @@ namespace WelbeVel.Menus
 
     public void CloseMenu(string name)
     {
-      int index = 0;
+      int index = -1;
       for (int i = 0; i < menus.Length; i++)
       {
-        // Matches the GameObject name, not Menu.name; an unknown name falls back to index 0.
-        if (menus[i].menu.name == name)
+        // Matches the GameObject name or Menu.name; an unknown name closes nothing.
+        if (menus[i].name == name || menus[i].menu != null && menus[i].menu.name == name)
         {
           index = i;
           break;
@@ -203,7 +203,7 @@ namespace WelbeVel.Menus
 
     public void CloseMenu(int index)
     {
-      if (index >= menus.Length)
+      if (index < 0 || index >= menus.Length)
       {
         return;
       }
@@ -356,11 +356,8 @@ namespace WelbeVel.Menus
         return;
       }
 
-      //for easier handeling only remove the first position
-      if (menusHistory[0] == menu)
-      {
-        menusHistory.RemoveAt(0);
-      }
+      // A menu is in the history at most once, so this removes it wherever it stands
+      menusHistory.Remove(menu);
     }
 
     protected void SetMenuState(Menu menu, bool value)
