@@ -439,9 +439,9 @@ public class GameManager : MonoBehaviour
 
   public void RewardVideo()
   {
-    GameData.instance.AddMoney(currentMissions.reward);
+    GameData.instance.AddMoney((int)(currentMissions.reward * 0.5f));
     MissionCompletedMenu menu = MenuManager.instance.menus[GameFinishMenuName].menu.GetComponent<MissionCompletedMenu>();
-    // Shows the boosted amount, 1.5 times the reward, after granting the reward a second time.
+    // Shows the boosted amount, 1.5 times the reward, after granting the extra half.
     menu.reward.text = UtilityFunctions.ConvertToMoney((int)(currentMissions.reward * 1.5f));
   }
 

@@ -101,7 +101,7 @@ public class MissionTests : GameTest
         Assert.Contains("<record>" + record, PlayerPrefs.GetString("LevelRecord"));
         Assert.Equal("MissionFinish", AudioManager.instance.fxAudioSource.lastOneShot.name);
         Run("call GameManager GameManager.RewardVideo");
-        Assert.Equal(1000, GameData.instance.totalmoney);
+        Assert.Equal(750, GameData.instance.totalmoney);
         Assert.Equal("$750", Get<Text>("GameMenus/GameFinish/Reward").text);
         Assert.Equal("$1,500", UtilityFunctions.ConvertToMoney(1500));
     }
