@@ -246,7 +246,6 @@ public class Airplane : MonoBehaviour
         // Velocity is set from a per-step displacement, so the real speed is forwardSpeed
         // multiplied by fixedDeltaTime, e.g. 10 × 0.02 = 0.2.
         var displacement = (forward * forwardSpeed) * Time.fixedDeltaTime;
-        var targetMoveToPosition = (transform.position + displacement);
 
         // Horizontal velocity is overwritten each step. Vertical velocity blends toward the flight
         // value by stallRatio, so a stalled plane keeps its falling speed.

@@ -157,8 +157,6 @@ public class ParkSpot : MonoBehaviour
 		GetParkTimer();
 		SetParkSpotColor(goodParkedColor);
 		ParkingText.SetActive(false);
-	
-		var controller = GameManager.instance.currentCar.axisCarController;
 
 		if (timer != null)
 		{
