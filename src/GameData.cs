@@ -96,8 +96,8 @@ public class GameData : WelbeVel.Singleton<GameData>
 
 	void GetFreeCoints()
 	{
-		// FILETIME counts 100 ns ticks, so 864000000000 is 24 hours.
-		if (freeCoinsDate + 864000000000 < System.DateTime.Now.ToFileTime())
+		// FILETIME counts 100 ns ticks, as TimeSpan does.
+		if (freeCoinsDate + System.TimeSpan.TicksPerDay < System.DateTime.Now.ToFileTime())
 		{
 			freeCoinsDate = System.DateTime.Now.ToFileTime();
 			PlayerPrefs.SetString("freeCoinsDate", freeCoinsDate.ToString());
@@ -115,8 +115,8 @@ public class GameData : WelbeVel.Singleton<GameData>
 
 	public bool LastTimeFreeCoin()
 	{
-		// 36000000000 ticks is 1 hour; the bonus is offered only below 80 coins.
-		if (randomCoinDate + 36000000000 < System.DateTime.Now.ToFileTime() && totalCoins < 80)
+		// The bonus is offered an hour after the last one, and only below 80 coins.
+		if (randomCoinDate + System.TimeSpan.TicksPerHour < System.DateTime.Now.ToFileTime() && totalCoins < 80)
 		{
 			return true;
 		}

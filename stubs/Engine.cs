@@ -75,9 +75,9 @@ namespace UnityEngine
             foreach (var b in Live())
                 if (!b.started && b.enabled && b.owner.activeInHierarchy) { b.started = true; b.Call("Start"); }
             float delta = Time.deltaTime;
-            for (fixedTime += delta; fixedTime >= 0.02f - 1e-5f; fixedTime -= 0.02f)
+            for (fixedTime += delta; fixedTime >= Time.fixedDeltaTime - 1e-5f; fixedTime -= Time.fixedDeltaTime)
             {
-                Time.deltaTime = 0.02f;
+                Time.deltaTime = Time.fixedDeltaTime;
                 Run("FixedUpdate");
                 foreach (var body in Rigidbody.all.ToArray()) body.Step();
             }
