@@ -19,48 +19,48 @@ public static class Commands
     public static void Run(string line)
     {
         Console.WriteLine("> " + line);
-        var w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-        if (w.Length == 0 || w[0].StartsWith("#")) return;
+        var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0 || words[0].StartsWith("#")) return;
         try
         {
-            switch (w[0])
+            switch (words[0])
             {
                 case "wait":
-                    Args(w, 2);
-                    for (int i = (int)Math.Round(Number(w[1]) * 50); i > 0; i--) Engine.Frame();
+                    Args(words, 2);
+                    for (int i = (int)Math.Round(Number(words[1]) * 50); i > 0; i--) Engine.Frame();
                     break;
-                case "call": Call(w); break;
+                case "call": Call(words); break;
                 case "tilt":
-                    Args(w, 4);
-                    Input.acceleration = new Vector3(Number(w[1]), Number(w[2]), Number(w[3]));
+                    Args(words, 4);
+                    Input.acceleration = new Vector3(Number(words[1]), Number(words[2]), Number(words[3]));
                     break;
                 case "enter":
                 case "stay":
                 case "exit":
-                    Args(w, 3);
-                    Contact(w, "OnTrigger" + char.ToUpper(w[0][0]) + w[0].Substring(1), a => a, b => b);
+                    Args(words, 3);
+                    Contact(words, "OnTrigger" + char.ToUpper(words[0][0]) + words[0].Substring(1), a => a, b => b);
                     break;
                 case "hit":
-                    Args(w, 4);
-                    Hit(w, Number(w[3]));
+                    Args(words, 4);
+                    Hit(words, Number(words[3]));
                     break;
                 case "pause": Engine.Pause(true); break;
                 case "resume": Engine.Pause(false); break;
                 case "show":
-                    Args(w, 3);
-                    var (target, path) = Target(Find(w[1]), w[2]);
+                    Args(words, 3);
+                    var (target, path) = Target(Find(words[1]), words[2]);
                     object value = path.Skip(1).Aggregate(target, Member);
-                    Console.WriteLine(w[2] + " = " + Format(value));
+                    Console.WriteLine(words[2] + " = " + Format(value));
                     break;
-                default: throw new BadCommand("unknown command " + w[0]);
+                default: throw new BadCommand("unknown command " + words[0]);
             }
         }
         catch (BadCommand e) { Console.WriteLine("Bad command: " + e.Message); }
     }
 
-    static void Args(string[] w, int count)
+    static void Args(string[] words, int count)
     {
-        if (w.Length < count) throw new BadCommand(w[0] + " needs " + (count - 1) + " arguments");
+        if (words.Length < count) throw new BadCommand(words[0] + " needs " + (count - 1) + " arguments");
     }
 
     static float Number(string s) =>
@@ -109,11 +109,11 @@ public static class Commands
     };
 
     /// <summary>Calls a public method as a UI button would, with the arguments converted to its parameters.</summary>
-    static void Call(string[] w)
+    static void Call(string[] words)
     {
-        Args(w, 3);
-        var (target, path) = Target(Find(w[1]), w[2]);
-        var args = w.Skip(3).ToArray();
+        Args(words, 3);
+        var (target, path) = Target(Find(words[1]), words[2]);
+        var args = words.Skip(3).ToArray();
         // Text parameters are tried last, so "OpenMenu 1" takes the index and not a name.
         var methods = target.GetType().GetMethods().Where(m => m.Name == path[1])
             .OrderBy(m => m.GetParameters().Count(p => p.ParameterType == typeof(string)));
@@ -127,7 +127,7 @@ public static class Commands
             try
             {
                 var result = m.Invoke(target, values);
-                if (m.ReturnType != typeof(void)) Console.WriteLine(w[2] + " returned " + Format(result));
+                if (m.ReturnType != typeof(void)) Console.WriteLine(words[2] + " returned " + Format(result));
             }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
             return;
@@ -152,10 +152,10 @@ public static class Commands
         return System.Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
     }
 
-    static void Contact(string[] w, string message, Func<Collider, object> toA, Func<Collider, object> toB)
+    static void Contact(string[] words, string message, Func<Collider, object> toA, Func<Collider, object> toB)
     {
-        var a = Find(w[1]);
-        var b = Find(w[2]);
+        var a = Find(words[1]);
+        var b = Find(words[2]);
         var ca = a.GetComponent<Collider>();
         var cb = b.GetComponent<Collider>();
         foreach (var (go, c) in new[] { (a, ca), (b, cb) })
@@ -168,12 +168,12 @@ public static class Commands
     }
 
     /// <summary>The first object runs into the second at that speed along its forward axis, and the impact stops it.</summary>
-    static void Hit(string[] w, float speed)
+    static void Hit(string[] words, float speed)
     {
-        var a = Find(w[1]);
+        var a = Find(words[1]);
         var body = a.GetComponent<Rigidbody>();
         var v = a.transform.forward * speed;
-        Contact(w, "OnCollisionEnter", cb =>
+        Contact(words, "OnCollisionEnter", cb =>
             {
                 if (body != null) body.velocity = v;
                 return new Collision { gameObject = cb.gameObject, collider = cb, relativeVelocity = v };
